@@ -23,8 +23,6 @@ namespace BL3675
         /// </summary>
         public event EventHandler DeviceRemoved;
 
-        HidDevice hidDevice = null;
-
         HidStream hidStream = null;
 
         /// <summary>
@@ -44,7 +42,6 @@ namespace BL3675
                 return false;
             }
             stream.ReadTimeout = Timeout.Infinite;
-            hidDevice = device;
             hidStream = stream;
             Thread readThread = new Thread(() => ReadLoop(stream, device.GetMaxInputReportLength()));
             readThread.IsBackground = true;
@@ -102,7 +99,7 @@ namespace BL3675
             {
                 return false;
             }
-            byte[] buff = new byte[hidDevice.GetMaxOutputReportLength()];
+            byte[] buff = new byte[stream.Device.GetMaxOutputReportLength()];
             if (data.Length == 0 || data.Length > buff.Length - 1)
             {
                 return false;
