@@ -508,6 +508,11 @@ namespace BL3675
 
         private void usbInsert()
         {
+            // Already connected: keep the open usbHID instead of replacing it with an unopened one.
+            if (isConnect)
+            {
+                return;
+            }
             usbHID = new USBHID();
             if (IsDebug)
             {
@@ -560,8 +565,8 @@ namespace BL3675
                 // The window has no system frame, so maximizing is done by hand. Normal bounds are
                 // saved first, then the window fills WorkArea, which leaves out the taskbar.
                 rcnormal = new Rect(this.Left, this.Top, this.Width, this.Height);
-                this.Top = 0;
-                this.Left = 0;
+                this.Top = SystemParameters.WorkArea.Top;
+                this.Left = SystemParameters.WorkArea.Left;
                 this.Width = SystemParameters.WorkArea.Width;
                 this.Height = SystemParameters.WorkArea.Height;
                 btn_Max.SetResourceReference(Control.StyleProperty, "maxButton");
