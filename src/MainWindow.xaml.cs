@@ -95,13 +95,13 @@ namespace BL3675
                         usbHID.DeviceRemoved += new EventHandler(usbHID_DeviceRemoved);
                         isConnect = true;
                         msgCallBack("Open Success!");
-                        StatusItem.Content = (string)FindResource("devStatus2");
+                        StatusItem.Content = FindResource("devStatus2");
                     }
                     else
                     {
                         isConnect = false;
                         msgCallBack("Open Fail!");
-                        StatusItem.Content = (string)FindResource("devStatus3");
+                        StatusItem.Content = FindResource("devStatus3");
                     }
                     break;
                 }
@@ -121,7 +121,7 @@ namespace BL3675
             TimeOutTimer.Interval = new TimeSpan(0, 0, 10);
 
             //Tips
-            btnChange.ToolTip = (FindResource("btnDown1") as string);
+            btnChange.ToolTip = FindResource("btnDown1");
 
             dataParse.praseEvent += DataParse_praseEvent;
 
@@ -137,8 +137,7 @@ namespace BL3675
                 // Odata must be a TwoModeData; any other object leaves t null and the next line
                 // throws inside the dispatcher call.
                 TwoModeData t = Odata as TwoModeData;
-                DataEnum type = t.Type;
-                switch (type)
+                switch (t.Type)
                 {
                     case DataEnum.RealTimeON:
                         {
@@ -242,7 +241,6 @@ namespace BL3675
                         break;
                     case DataEnum.StaticON:
                         {
-                            string m = "";
                             // An empty SS adds no rows, but the progress and timeout handling
                             // below still runs.
                             if (t.SS.Count != 0)
@@ -251,25 +249,25 @@ namespace BL3675
                                 // MAX, MIN, AVG and STD rows come before the single readings.
                                 // Downloaded rows get no material, date or time.
                                 temp1.No = "G" + t.Group.ToString() + "-MAX";
-                                temp1.Material = m;
+                                temp1.Material = "";
                                 temp1.Data = CMD.ValueVerification(t.Max);
                                 temp1.Unit = CMD.ThickUnit.ToString();
                                 ObsCollect.Add(temp1);
                                 ListData temp2 = new ListData();
                                 temp2.No = "G" + t.Group.ToString() + "-MIN";
-                                temp2.Material = m;
+                                temp2.Material = "";
                                 temp2.Data = CMD.ValueVerification(t.Min);
                                 temp2.Unit = CMD.ThickUnit.ToString();
                                 ObsCollect.Add(temp2);
                                 ListData temp3 = new ListData();
                                 temp3.No = "G" + t.Group.ToString() + "-AVG";
-                                temp3.Material = m;
+                                temp3.Material = "";
                                 temp3.Data = CMD.ValueVerification(t.Avg);
                                 temp3.Unit = CMD.ThickUnit.ToString();
                                 ObsCollect.Add(temp3);
                                 ListData temp4 = new ListData();
                                 temp4.No = "G" + t.Group.ToString() + "-STD";
-                                temp4.Material = m;
+                                temp4.Material = "";
                                 temp4.Data = CMD.ValueVerification(t.Std);
                                 temp4.Unit = CMD.ThickUnit.ToString();
                                 ObsCollect.Add(temp4);
@@ -293,20 +291,18 @@ namespace BL3675
                             }
                             else
                             {
-                                int n = t.Group;
-                                mainProgessWindow.progress.Value = ((double)n) / 50 * 100;
+                                mainProgessWindow.progress.Value = (double)t.Group / 50 * 100;
                                 TimeOutTimer.Start();
                             }
                         }
                         break;
                     case DataEnum.SSPC:
                         {
-                            string m = "";
                             if (t.SS.Count != 0)
                             {
                                 ListData temp3 = new ListData();
                                 temp3.No = "S" + t.Group.ToString() + "-AVG";
-                                temp3.Material = m;
+                                temp3.Material = "";
                                 temp3.Data = CMD.ValueVerification(t.Avg);
                                 temp3.Unit = CMD.ThickUnit.ToString();
                                 ObsCollect.Add(temp3);
@@ -329,7 +325,7 @@ namespace BL3675
                             }
                             else
                             {
-                                mainProgessWindow.progress.Value = (double)(dataParse.sspc_count) / dataParse.ProgressCount * 100;
+                                mainProgessWindow.progress.Value = (double)dataParse.sspc_count / dataParse.ProgressCount * 100;
                                 TimeOutTimer.Start();
                             }
 
@@ -392,7 +388,7 @@ namespace BL3675
             Dispatcher.Invoke(new Action(() =>
             {
                 isConnect = false;
-                StatusItem.Content = (string)FindResource("devStatus1");
+                StatusItem.Content = FindResource("devStatus1");
             }
                 ));
         }
@@ -518,7 +514,6 @@ namespace BL3675
             {
                 Console.WriteLine("检测到设备个数：" + usbHID.GetDeviceList().Count.ToString());
             }
-            List<string> TempListDevice = usbHID.GetDeviceList();
             foreach (string i in usbHID.GetDeviceList())
             {
                 if (!isConnect && i.Contains(StrPIDVID))             //这个作用是为了只连接1个想要的hid设备
@@ -529,8 +524,7 @@ namespace BL3675
                         usbHID.DeviceRemoved += new EventHandler(usbHID_DeviceRemoved);
                         isConnect = true;
                         msgCallBack("Open Success!");
-                        string s = (string)FindResource("devStatus2");
-                        StatusItem.Content = s;
+                        StatusItem.Content = FindResource("devStatus2");
                         // Asks for temperature again 2 s after a reconnect, since the one-shot
                         // timer stopped itself after startup.
                         OneTimeTempTimer.Start();
@@ -539,8 +533,7 @@ namespace BL3675
                     {
                         isConnect = false;
                         msgCallBack("Open Fail!");
-                        string s = (string)FindResource("devStatus3");
-                        StatusItem.Content = s;
+                        StatusItem.Content = FindResource("devStatus3");
                     }
                     break;
                 }
@@ -599,8 +592,7 @@ namespace BL3675
         {
             // Menu items are dispatched by x:Name, so renaming one in XAML silently sends it to
             // the default branch.
-            string Name = (sender as MenuItem).Name;
-            switch (Name)
+            switch ((sender as MenuItem).Name)
             {
                 case "menuNew":
                     {
@@ -628,21 +620,19 @@ namespace BL3675
 
                         if (isConnect)
                         {
-                            string s = (string)FindResource("devStatus2");
-                            StatusItem.Content = s;
+                            StatusItem.Content = FindResource("devStatus2");
                         }
                         else
                         {
-                            string s = (string)FindResource("devStatus1");
-                            StatusItem.Content = s;
+                            StatusItem.Content = FindResource("devStatus1");
                         }
                         if (btnChange.IsChecked==true)
                         {
-                            btnChange.ToolTip = (FindResource("btnDown2") as string);
+                            btnChange.ToolTip = FindResource("btnDown2");
                         }
                         else
                         {
-                            btnChange.ToolTip = (FindResource("btnDown1") as string);
+                            btnChange.ToolTip = FindResource("btnDown1");
                         }
                     }
                     break;
@@ -653,21 +643,19 @@ namespace BL3675
                         App.UpdateCulture("zh-CN");
                         if (isConnect)
                         {
-                            string s = (string)FindResource("devStatus2");
-                            StatusItem.Content = s;
+                            StatusItem.Content = FindResource("devStatus2");
                         }
                         else
                         {
-                            string s = (string)FindResource("devStatus1");
-                            StatusItem.Content = s;
+                            StatusItem.Content = FindResource("devStatus1");
                         }
                         if (btnChange.IsChecked == true)
                         {
-                            btnChange.ToolTip = (FindResource("btnDown2") as string);
+                            btnChange.ToolTip = FindResource("btnDown2");
                         }
                         else
                         {
-                            btnChange.ToolTip = (FindResource("btnDown1") as string);
+                            btnChange.ToolTip = FindResource("btnDown1");
                         }
                     }
                     break;
@@ -709,13 +697,11 @@ namespace BL3675
             App.UpdateCulture(x.ReadConfig("Language"));
             if (isConnect)
             {
-                string s = (string)FindResource("devStatus2");
-                StatusItem.Content = s;
+                StatusItem.Content = FindResource("devStatus2");
             }
             else
             {
-                string s = (string)FindResource("devStatus1");
-                StatusItem.Content = s;
+                StatusItem.Content = FindResource("devStatus1");
             }
         }
 
@@ -724,10 +710,9 @@ namespace BL3675
             // Periodic temperature requests stop while in download mode; btnChange_Unchecked
             // starts them again.
             TempTimer.Stop();
-            btnChange.ToolTip = (FindResource("btnDown2") as string);
+            btnChange.ToolTip = FindResource("btnDown2");
             if (isConnect)
             {
-                string s = (string)FindResource("msgStorage");
                 usbHID.WriteUSBHID(CMD.GetTemp);
                 // Blocks the UI thread for 100 ms after the temperature request, before the
                 // selection dialog opens.
@@ -780,7 +765,7 @@ namespace BL3675
 
         private void btnChange_Unchecked(object sender, RoutedEventArgs e)
         {
-            btnChange.ToolTip = (FindResource("btnDown1") as string);
+            btnChange.ToolTip = FindResource("btnDown1");
             // Only downloaded data is cleared; live rows stay when the toggle was not in download
             // mode.
             if (!IsRealTime)
@@ -801,8 +786,7 @@ namespace BL3675
             saveFile.Filter = "*.xls|*.xls|*.csv|*.csv|*.txt|*.txt";
             // filtersign picks the exporter and must match the filter: 1 is Excel, 2 is CSV.
             int filtersign = 1;
-            string str = bt.Name;
-            switch (str)
+            switch (bt.Name)
             {
                 case "btnxls":
                     {
