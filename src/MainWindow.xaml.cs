@@ -397,18 +397,18 @@ namespace BL3675
         {
             // The event args must be a report; the buffer is handed to the parser queue, and
             // parsed results come back through praseEvent.
-            byte[] date = ((report)e).reportBuff;
+            byte[] data = ((report)e).reportBuff;
             if (IsDebug)
             {
                 string s = "";
-                for (int i = 0; i < date.Length; i++)
+                for (int i = 0; i < data.Length; i++)
                 {
                     // Hex dump of the raw packet, two digits per byte, e.g. 0x0A prints "0a ".
-                    s += Convert.ToString(date[i], 16).PadLeft(2, '0') + " ";
+                    s += Convert.ToString(data[i], 16).PadLeft(2, '0') + " ";
                 }
                 Console.WriteLine("ReadHID:" + s);
             }
-            dataParse.Enqueue(date);
+            dataParse.Enqueue(data);
         }
 
         private void New_Click(object sender, RoutedEventArgs e)
