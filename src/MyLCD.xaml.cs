@@ -156,8 +156,8 @@ namespace BL3675
             // 传递过来的值不一样的时候才需要更新
             if (e.NewValue != e.OldValue)
             {
-                // Any nonzero mode shows the group mark. Only the zero value hides it.
-                if ((Mode)e.NewValue != 0)
+                // Any mode but StaticOFF shows the group mark; StaticOFF hides it.
+                if ((Mode)e.NewValue != Mode.StaticOFF)
                 {
                     MyLCD obj = d as MyLCD;
                     // The content is cleared in both branches, so every change of mode leaves the
